@@ -3,6 +3,7 @@ using System.Net.NetworkInformation;
 using System.Windows;
 using SpanHWService.Helpers;
 using SpanHWService.Models;
+using SpanHWService.Properties;
 
 namespace SpanHWService.Controllers
 {
@@ -18,13 +19,13 @@ namespace SpanHWService.Controllers
 
         public bool IsWarping;
 
-        private readonly string NetworkPrefix = "192.168.0.";
+        private readonly string NetworkPrefix = Settings.Default.NetworkPrefix;
 
         /// <summary>
         /// Used as the full address when the config cannot be read or written, so the controller
         /// falls back to a single system.
         /// </summary>
-        private readonly string DefaultIPAddress = "192.168.0.11";
+        private readonly string DefaultIPAddress = Settings.Default.NetworkPrefix + "11";
 
         public delegate void NameEthernetConnectivityHandler(object sender, NamEthernetStatusEventArgs e);
 

@@ -51,6 +51,7 @@ namespace SpanHWService.Helpers
             try
             {
                 pesimisticExitCode = 0;
+                imageAlignProcess2 = null;
                 ProcessStartInfo psi = new ProcessStartInfo();
                 psi.WorkingDirectory = PathToProcess;
                 // This is the launcher, not ImageAlign itself. The instances to watch are found
@@ -99,8 +100,8 @@ namespace SpanHWService.Helpers
                 }
                 timer.Stop();
 
-                // If no instance appeared within the timeout, nothing is subscribed and
-                // OnProcessExited is never raised, yet "" is still returned.
+                // If no instance appeared within the timeout, nothing could be watched, so the
+                // start is reported as failed.
                 if (pname.Count() >= 1)
                 {
                     imageAlignProcess1 = pname[0];
@@ -112,6 +113,10 @@ namespace SpanHWService.Helpers
                         imageAlignProcess2.EnableRaisingEvents = true;
                         imageAlignProcess2.Exited += ImageAlignProcess_Exited;
                     }
+                }
+                else
+                {
+                    return "Image alignment did not start. Please try again.";
                 }
                 return "";
             }
@@ -140,9 +145,8 @@ namespace SpanHWService.Helpers
 
             if (OnProcessExited != null)
             {
-                // pname is empty whenever this point is reached, so this branch is never taken and
-                // only imageAlignProcess1's exit code is checked.
-                if (pname.Count() == 2)
+                // A second instance is watched only when this start found one.
+                if (imageAlignProcess2 != null)
                 {
                     if (imageAlignProcess1.ExitCode != 0 || imageAlignProcess2.ExitCode != 0)
                     {

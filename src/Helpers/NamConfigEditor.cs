@@ -1,4 +1,5 @@
 using SpanHWService.Models;
+using SpanHWService.Properties;
 using System;
 using System.Net;
 using System.IO;
@@ -15,7 +16,7 @@ namespace SpanHWService.Helpers
     public class NamConfigEditor: INamConfigEditor
     {
         private readonly string Separator = "\r\n";
-        private readonly string NetworkPrefix = "192.168.0.";
+        private readonly string NetworkPrefix = Settings.Default.NetworkPrefix;
         private string FilePath;
         private StreamWriter streamWriter;
 
@@ -113,25 +114,21 @@ namespace SpanHWService.Helpers
                     return "Your hardware setup does not match this selection. Please choose a different configuration.";
                 }
 
+                // Validated before the file is opened, so a refused config leaves the file as it was.
+                String ConfigParserStatus = NamConfigParser(config);
+                if (ConfigParserStatus != "")
+                {
+                    return ConfigParserStatus;
+                }
+
                 if (!File.Exists(FilePath))
                 {
                     // Create a file to write to.
                     File.Create(FilePath).Dispose();
                 }
 
-                // The StreamWriter truncates the existing file before validation runs. An invalid
-                // config therefore leaves the file empty.
                 streamWriter = new StreamWriter(FilePath, false);
                 streamWriter.AutoFlush = true;
-
-                
-                String ConfigParserStatus = NamConfigParser(config);
-                if (ConfigParserStatus != "")
-                {
-                    streamWriter.Flush();
-                    streamWriter.Close();
-                    return ConfigParserStatus;
-                }
 
                 // Expects the "W x H" form. "1920 x 1080" becomes "19201080".
                 string[] re = ResolutionParser(config.Resolution);

@@ -12,5 +12,17 @@ namespace SpanHWService.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("192.168.0.")]
+        public string NetworkPrefix {
+            get {
+                return ((string)(this["NetworkPrefix"]));
+            }
+            set {
+                this["NetworkPrefix"] = value;
+            }
+        }
     }
 }

@@ -1,0 +1,9 @@
+namespace SpanHWService.Controllers
+{
+    /// <summary>
+    /// No members.
+    /// </summary>
+    public interface ISpanCanvasController
+    {
+    }
+}
