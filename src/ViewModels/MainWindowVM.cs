@@ -237,10 +237,10 @@ namespace SpanHWService.ViewModels
             NamConfig config;
             if (imageAlignmentSettingsVM.IsDualSystem)
             {
-                // the left octet is the one of the channel placed on the left
-                bool isChannelALeft = imageAlignmentSettingsVM.ChannelAPosition == "Left";
-                string leftOctet = isChannelALeft ? imageAlignmentSettingsVM.IP1Octet4 : imageAlignmentSettingsVM.IP2Octet4;
-                string rightOctet = isChannelALeft ? imageAlignmentSettingsVM.IP2Octet4 : imageAlignmentSettingsVM.IP1Octet4;
+                // the left octet is the one of the channel placed on the left, channel A unless B is
+                bool isChannelBLeft = imageAlignmentSettingsVM.ChannelBPosition == "Left";
+                string leftOctet = isChannelBLeft ? imageAlignmentSettingsVM.IP2Octet4 : imageAlignmentSettingsVM.IP1Octet4;
+                string rightOctet = isChannelBLeft ? imageAlignmentSettingsVM.IP1Octet4 : imageAlignmentSettingsVM.IP2Octet4;
                 config = new NamConfig(imageAlignmentSettingsVM.SelectedResolution, imageAlignmentSettingsVM.SelectedSleepTimer,
                     sensitivity, "Dual", "", "", "Left", leftOctet, "Right", rightOctet, "");
             }
