@@ -15,7 +15,7 @@ namespace SpanHWService.ViewModels
     public class MainWindowVM : INotifyPropertyChanged
     {
         private const string TOUCH_DRIVER_NAME = "Span Touch Driver";
-        private const string TOUCH_DRIVER_VERSION = "1.0.0";
+        private static readonly Version TOUCH_DRIVER_VERSION = new Version(1, 0, 0);
         private const string TOUCH_DRIVER_LINK = "http://span-driver.example";
         private const string UNINSTALL_KEY = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
 
@@ -291,7 +291,7 @@ namespace SpanHWService.ViewModels
         public DriverSummary getTouchDriver()
         {
             DriverSummary driver = FindInstalledDriver(RegistryView.Registry64) ?? FindInstalledDriver(RegistryView.Registry32) ?? new DriverSummary();
-            if (driver.DisplayVersion < new Version(TOUCH_DRIVER_VERSION))
+            if (driver.DisplayVersion < TOUCH_DRIVER_VERSION)
             {
                 DriverUpdateMessage = "The touch driver must be updated to version " + TOUCH_DRIVER_VERSION + " or later. Click Update to download it.";
             }
@@ -332,7 +332,7 @@ namespace SpanHWService.ViewModels
                 ShowErrorMessage("The touch device was not found. Please check that its USB cable is plugged in.");
                 return false;
             }
-            return getTouchDriver().DisplayVersion >= new Version(TOUCH_DRIVER_VERSION);
+            return getTouchDriver().DisplayVersion >= TOUCH_DRIVER_VERSION;
         }
 
         public void UpdateDriver()
