@@ -67,9 +67,9 @@ namespace SpanHWService.Tests
             string received = null;
             nutuController.OnUsbDataReceived += (sender, e) => received = ((NutuControllerEventArgs)e).DataStr;
 
-            UsbHidPacketizer.Instance.HidDevice = device;
+            SpanSystem.SetOnInternal("UsbHidPacketizer", "Instance", "HidDevice", device);
             nutuController.InitializeNutuController();
-            UsbHidPacketizer.Instance.HidDevice = device;
+            SpanSystem.SetOnInternal("UsbHidPacketizer", "Instance", "HidDevice", device);
 
             byte[] packet = Encoding.Default.GetBytes("CNFG\0");
             device.ReadCallback(Incoming(3, new byte[] { 0, (byte)packet.Length, 0 }.Concat(packet).Concat(new byte[56]).ToArray()));

@@ -5,7 +5,6 @@ using System.Windows.Threading;
 using SpanHWService;
 using SpanHWService.Controllers;
 using SpanHWService.Helpers;
-using SpanHWService.Properties;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -26,14 +25,36 @@ namespace SpanHWService.Tests
 
         public SpanSystem()
         {
-            Settings.Default.NetworkPrefix = "127.0.0.";
+            SetOnInternal("Properties.Settings", "Default", "NetworkPrefix", "127.0.0.");
             Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(Folder);
             IniPath = Path.Combine(Folder, "ImageAlign.ini");
             NamConfigEditor = new NamConfigEditor(IniPath);
             WarpingController = new WarpingController(NamConfigEditor, new ImageAlignProcess(Folder));
-            Facade = new SpanSystemFacade(new SpanCanvasController(), new ProjectorController(), new SpanServerController(),
-                WarpingController, new TouchController(new USBConnectivityChecker()), new NutuController());
+            Facade = new SpanSystemFacade((ISpanCanvasController)NewInternal("Controllers.SpanCanvasController"),
+                new ProjectorController(), (ISpanServerController)NewInternal("Controllers.SpanServerController"), WarpingController,
+                new TouchController((IUSBConnectivityChecker)NewInternal("Helpers.USBConnectivityChecker")), new NutuController());
+        }
+
+        // The program's internal classes are reached by reflection: Mono cannot check friend access to an
+        // assembly whose ThemeInfo attribute names PresentationFramework, which Mono lacks.
+        private static Type InternalType(string name)
+        {
+            return typeof(SpanSystemFacade).Assembly.GetType("SpanHWService." + name, true);
+        }
+
+        public static object NewInternal(string name)
+        {
+            return Activator.CreateInstance(InternalType(name));
+        }
+
+        /// <summary>
+        /// Sets a property of the instance that an internal class keeps in a static property.
+        /// </summary>
+        public static void SetOnInternal(string name, string instanceName, string propertyName, object value)
+        {
+            Type type = InternalType(name);
+            type.GetProperty(propertyName).SetValue(type.GetProperty(instanceName).GetValue(null), value);
         }
 
         public void WriteIni(params string[] lines)
