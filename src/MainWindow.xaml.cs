@@ -56,6 +56,7 @@ namespace SpanHWService
                 mutex = null;
                 Icon = null;
                 Close();
+                return;
             }
 
 

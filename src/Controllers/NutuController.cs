@@ -93,13 +93,11 @@ namespace SpanHWService.Controllers
                 return;
             
             string dataString = Encoding.Default.GetString(data);
-            // The payload is treated as null-terminated. Without a "\0", IndexOf returns -1 and
-            // Substring throws.
-            dataString = dataString.Substring(0, dataString.IndexOf("\0"));
+            // The payload is treated as null-terminated; without a "\0" the whole payload is kept.
+            dataString = dataString.Split('\0')[0];
             
-            // The reply echoes the first four characters, so payloads shorter than four characters
-            // throw here before subscribers are notified.
-            UsbHidPacketizer.Instance.writePacket(Encoding.Default.GetBytes("ACKP:" + dataString.Substring(0, 4)));
+            // The reply echoes the first four characters, or the whole payload when it is shorter.
+            UsbHidPacketizer.Instance.writePacket(Encoding.Default.GetBytes("ACKP:" + dataString.Substring(0, Math.Min(4, dataString.Length))));
 
             if (OnUsbDataReceived != null)
             {

@@ -165,6 +165,10 @@ namespace SpanHWService.Controllers
 
                 // Must be null in single mode, since the status handler reads namCheker2 only when
                 // Is1To2Enabled is true.
+                if (namCheker2 != null)
+                {
+                    namCheker2.NamStatusChanged -= NamCheker2_NamStatusChanged;
+                }
                 namCheker2 = null;
             }
         }

@@ -3,6 +3,7 @@ using System;
 using System.Diagnostics;
 using System.IO.Pipes;
 using System.Linq;
+using System.Threading;
 using System.Windows.Threading;
 
 namespace SpanHWService.Helpers
@@ -25,6 +26,10 @@ namespace SpanHWService.Helpers
         /// code.
         /// </summary>
         private int pesimisticExitCode;
+        /// <summary>
+        /// Reset to 0 on each start and set to 1 by the exit that reports, so it reports once.
+        /// </summary>
+        private int exitReported;
         private string PathToProcess;
 
         /// <summary>
@@ -51,6 +56,7 @@ namespace SpanHWService.Helpers
             try
             {
                 pesimisticExitCode = 0;
+                exitReported = 0;
                 imageAlignProcess2 = null;
                 ProcessStartInfo psi = new ProcessStartInfo();
                 psi.WorkingDirectory = PathToProcess;
@@ -66,6 +72,7 @@ namespace SpanHWService.Helpers
                     EnableRaisingEvents = true,
                 };
                 imageAlignSocket.Start();
+                imageAlignSocket.Dispose();
 
                 Process[] pname = Process.GetProcessesByName("ImageAlign"); //recognize number of processes running
                 bool is_2_process = false;
@@ -139,6 +146,13 @@ namespace SpanHWService.Helpers
             Process[] pname = Process.GetProcessesByName("ImageAlign");
 
             if (pname.Count() > 0)
+            {
+                return;
+            }
+
+            // Two instances that exit at nearly the same time both find none left; only the
+            // first of them reports.
+            if (Interlocked.Exchange(ref exitReported, 1) == 1)
             {
                 return;
             }

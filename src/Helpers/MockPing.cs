@@ -1,3 +1,4 @@
+using System;
 using System.Net.NetworkInformation;
 
 namespace SpanHWService.Helpers
@@ -67,7 +68,16 @@ namespace SpanHWService.Helpers
             if (isPingCompleted == true)
             {
                 isPingCompleted = false;
-                await ping.SendPingAsync(IPaddress);
+                try
+                {
+                    await ping.SendPingAsync(IPaddress);
+                }
+                catch (Exception)
+                {
+                    // A ping that throws, e.g. for a host that cannot be resolved, re-arms
+                    // SendPing here so the next tick sends again.
+                    this.isPingCompleted = true;
+                }
             }
         }
     }

@@ -78,6 +78,12 @@ namespace SpanHWService.Helpers
         /// <param name="e">Ping Reply Args</param>
         private void Ping_PingCompleted(object sender, PingCompletedEventArgs e)
         {
+            // A ping that failed with an error has no reply and leaves the state unchanged.
+            if (e.Reply == null)
+            {
+                return;
+            }
+
             // Only TimedOut and DestinationHostUnreachable count as lost. Other failure statuses
             // leave the current state unchanged.
             if (ConnectionStatus == NamConnectionStatus.Connected || ConnectionStatus == NamConnectionStatus.Unknown)

@@ -121,6 +121,11 @@ namespace SpanHWService.Helpers
                     return ConfigParserStatus;
                 }
 
+                // Expects the "W x H" form. "1920 x 1080" becomes "19201080". Split before the
+                // file is opened too, so a resolution without " x " leaves the file as it was.
+                string[] re = ResolutionParser(config.Resolution);
+                string resolution = re[0] + re[1];
+
                 if (!File.Exists(FilePath))
                 {
                     // Create a file to write to.
@@ -130,10 +135,7 @@ namespace SpanHWService.Helpers
                 streamWriter = new StreamWriter(FilePath, false);
                 streamWriter.AutoFlush = true;
 
-                // Expects the "W x H" form. "1920 x 1080" becomes "19201080".
-                string[] re = ResolutionParser(config.Resolution);
-
-                streamWriter.Write(re[0] + re[1] + Separator);
+                streamWriter.Write(resolution + Separator);
                 streamWriter.Write(config.SleepTimer + Separator);
                 streamWriter.Write(config.Sensitivity + Separator);
                 streamWriter.Write(config.SystemType + Separator);

@@ -16,7 +16,10 @@ namespace SpanHWService.Helpers
                 collection = driveQuery.Get();
             }
 
-            return collection.Count;
+            using (collection)
+            {
+                return collection.Count;
+            }
         }
     }
 }

@@ -28,6 +28,18 @@ namespace SpanHWService.Tests
         }
 
         [Fact]
+        public void UnitWhosePingThrowsStaysUnknown()
+        {
+            NamChecker namChecker = new NamChecker();
+            namChecker.Initialize("no-such-unit.invalid");
+
+            // one tick of the 5 s ping timer
+            SpanSystem.PumpUntil(() => false, 6);
+
+            Assert.Equal(NamConnectionStatus.Unknown, namChecker.GetNamStatus());
+        }
+
+        [Fact]
         public void DualUnitsReachConnected()
         {
             using (SpanSystem system = new SpanSystem())

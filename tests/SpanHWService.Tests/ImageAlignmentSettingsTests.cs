@@ -42,6 +42,8 @@ namespace SpanHWService.Tests
                 Assert.StartsWith("Your hardware setup does not match", system.Facade.SetImageAlignmentSettings(dual));
 
                 Assert.EndsWith("Changes were not applied", system.Facade.SetImageAlignmentSettings(SingleSystem("x")));
+                NamConfig noSeparator = new NamConfig("1920x1080", "30", "8.0", "Single", "", "22", "", "", "", "", "");
+                Assert.NotEqual("", system.Facade.SetImageAlignmentSettings(noSeparator));
                 Assert.Equal("21", system.Facade.GetPreviousSettings().SingleIPAddress);
 
                 ImageAlignmentSettingsVM settings = new ImageAlignmentSettingsVM(system.NamConfigEditor);

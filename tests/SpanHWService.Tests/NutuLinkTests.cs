@@ -42,6 +42,12 @@ namespace SpanHWService.Tests
             return report;
         }
 
+        private static void Send(TestHidDevice device, string text)
+        {
+            byte[] packet = Encoding.Default.GetBytes(text);
+            device.ReadCallback(Incoming(3, new byte[] { 0, (byte)packet.Length, 0 }.Concat(packet).Concat(new byte[61 - packet.Length]).ToArray()));
+        }
+
         [Fact]
         public void ControllerReportFramingRules()
         {
@@ -71,12 +77,18 @@ namespace SpanHWService.Tests
             nutuController.InitializeNutuController();
             SpanSystem.SetOnInternal("UsbHidPacketizer", "Instance", "HidDevice", device);
 
-            byte[] packet = Encoding.Default.GetBytes("CNFG\0");
-            device.ReadCallback(Incoming(3, new byte[] { 0, (byte)packet.Length, 0 }.Concat(packet).Concat(new byte[56]).ToArray()));
+            Send(device, "CNFG\0");
 
             Assert.Equal("CNFG", received);
             Assert.Equal(new ControllerReport(device, Encoding.Default.GetBytes("ACKP:CNFG")).Report.Data, device.Written.Data);
             Assert.Equal(1, device.Written.ReportId);
+
+            // a packet with no terminating "\0", and one shorter than the four characters echoed
+            Send(device, "ORNT");
+            Assert.Equal("ORNT", received);
+            Send(device, "OK\0");
+            Assert.Equal("OK", received);
+            Assert.Equal(new ControllerReport(device, Encoding.Default.GetBytes("ACKP:OK")).Report.Data, device.Written.Data);
         }
     }
 }
