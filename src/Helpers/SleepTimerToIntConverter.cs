@@ -21,34 +21,34 @@ namespace SpanHWService.Helpers
         public Object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
 
-            String tempСonvertedValue = "";
+            String tempConvertedValue = "";
             if (value is String)
             {
                 switch (value as String)
                 {
                     case "0":  // Immediately
-                        tempСonvertedValue = "Immediately";   
+                        tempConvertedValue = "Immediately";   
                         break;
                     case "15":
-                        tempСonvertedValue = "15 min";
+                        tempConvertedValue = "15 min";
                         break;
                     case "30":
-                        tempСonvertedValue = "30 min";
+                        tempConvertedValue = "30 min";
                         break;
                     case "60":
-                        tempСonvertedValue = "60 min";
+                        tempConvertedValue = "60 min";
                         break;
                     // 65 is the stored value for "Never".
                     case "65":
-                        tempСonvertedValue = "Never";
+                        tempConvertedValue = "Never";
                         break;
                     default: // Immediately
-                        tempСonvertedValue = "Immediately";
+                        tempConvertedValue = "Immediately";
                         break;
                 }
             }
 
-            return tempСonvertedValue;
+            return tempConvertedValue;
         }
 
         /// <summary>
@@ -57,33 +57,33 @@ namespace SpanHWService.Helpers
         /// </summary>
         public Object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            String tempСonvertedValue = "";
+            String tempConvertedValue = "";
             if (value is String)
             {
                 switch (value as String)
                 {
                     case "Immediately":  // Immediately
-                        tempСonvertedValue = "0";
+                        tempConvertedValue = "0";
                         break;
                     case "15 min":
-                        tempСonvertedValue = "15";
+                        tempConvertedValue = "15";
                         break;
                     case "30 min":
-                        tempСonvertedValue = "30";
+                        tempConvertedValue = "30";
                         break;
                     case "60 min":
-                        tempСonvertedValue = "60";
+                        tempConvertedValue = "60";
                         break;
                     case "Never":
-                        tempСonvertedValue = "65";
+                        tempConvertedValue = "65";
                         break;
                     default: // Immediately
-                        tempСonvertedValue = "0";
+                        tempConvertedValue = "0";
                         break;
                 }
             }
 
-            return tempСonvertedValue;
+            return tempConvertedValue;
         }
     }
 }
