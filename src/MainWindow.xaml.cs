@@ -205,9 +205,9 @@ namespace SpanHWService
         {
             // This handler also serves the tray menu item, so it activates the window first.
             Activate();
-            // Warping starts only when the connection status is 0 and both the HDMI and NAM flags
-            // are true. Otherwise the window is shown so the error can be read.
-            if (VM.ImageAlignmentVM.ConnectionStatus == 0 && VM.ImageAlignmentVM.IsHDMIConnected && VM.ImageAlignmentVM.IsNAMConfigured)
+            // Warping starts only when the connection status is Connected and both the HDMI and NAM
+            // flags are true. Otherwise the window is shown so the error can be read.
+            if (VM.ImageAlignmentVM.ConnectionStatus == NamConnectionStatus.Connected && VM.ImageAlignmentVM.IsHDMIConnected && VM.ImageAlignmentVM.IsNAMConfigured)
             {
                 VM.StartWarping();
             }
