@@ -16,7 +16,7 @@ namespace SpanHWService.Controllers
         NamConfig GetConfigFromFile();
 
         event EventHandler OnWarpingCompleted;
-        event WarpingController.NameEthernetConnectivityHandler OnNamEthernetConnectivityChanged;
+        event WarpingController.NamEthernetConnectivityHandler OnNamEthernetConnectivityChanged;
         event WarpingController.NamHDMIConnectivityHandler OnNamHDMIConnectivityChanged;
 
         /// <summary>

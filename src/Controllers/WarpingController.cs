@@ -27,9 +27,9 @@ namespace SpanHWService.Controllers
         /// </summary>
         private readonly string DefaultIPAddress = Settings.Default.NetworkPrefix + "11";
 
-        public delegate void NameEthernetConnectivityHandler(object sender, NamEthernetStatusEventArgs e);
+        public delegate void NamEthernetConnectivityHandler(object sender, NamEthernetStatusEventArgs e);
 
-        public event NameEthernetConnectivityHandler OnNamEthernetConnectivityChanged;
+        public event NamEthernetConnectivityHandler OnNamEthernetConnectivityChanged;
 
         public delegate void NamHDMIConnectivityHandler(object sender, HDMIConnectivityEventArgs e);
 
