@@ -66,17 +66,17 @@ namespace SpanHWService.Helpers
                 psi.UseShellExecute = true;
                 psi.WindowStyle = ProcessWindowStyle.Hidden;
                 psi.CreateNoWindow = true;
-                Process imageAlignSocket = new Process()
+                Process launcherProcess = new Process()
                 {
                     StartInfo = psi,
                     EnableRaisingEvents = true,
                 };
-                imageAlignSocket.Start();
-                imageAlignSocket.Dispose();
+                launcherProcess.Start();
+                launcherProcess.Dispose();
 
                 Process[] pname = Process.GetProcessesByName("ImageAlign"); //recognize number of processes running
                 bool is_2_process = false;
-                Boolean v2 = false;
+                Boolean secondInstanceWaitStarted = false;
 
                 int timeout_seconds = 10;
                 Stopwatch timer = new Stopwatch();
@@ -88,15 +88,15 @@ namespace SpanHWService.Helpers
                 while (timer.Elapsed < TimeSpan.FromSeconds(timeout_seconds) && !is_2_process)
                 {
                     pname = Process.GetProcessesByName("ImageAlign");
-                    // The v2 guard makes sure the 1 s window is started only once. Without it, a
-                    // single instance would reset the timer forever.
-                    if (pname.Count() == 1 && !v2)
+                    // This guard makes sure the 1 s window is started only once. Without it, a single
+                    // instance would reset the timer forever.
+                    if (pname.Count() == 1 && !secondInstanceWaitStarted)
                     {
                         timeout_seconds = 1;
                         timer.Stop();
                         timer.Reset();
                         timer.Start();
-                        v2 = true;
+                        secondInstanceWaitStarted = true;
                         continue;
                     }
                     if (pname.Count() == 2) //for two process
