@@ -126,7 +126,7 @@ namespace SpanHWService.Helpers
             catch (Exception ex)
             {
                 this.IsHDMIConnected = false;
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 

@@ -130,7 +130,7 @@ namespace SpanHWService.Helpers
             catch (Exception ex)
             {
                 Bugsnag.Clients.WPFClient.Notify(ex, Bugsnag.Severity.Warning);
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 

@@ -88,7 +88,7 @@ namespace SpanHWService.Helpers
             }
             catch (Exception ex)
             {
-                return new NamConfig("", "", "", "", "", "", "", "", "", "", ex.Message.ToString());
+                return new NamConfig("", "", "", "", "", "", "", "", "", "", ex.Message);
             }
         }
         
@@ -193,7 +193,7 @@ namespace SpanHWService.Helpers
                 {
                     streamWriter.Close();
                 }
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 
@@ -252,7 +252,7 @@ namespace SpanHWService.Helpers
             }
             catch (Exception ex)
             {
-                return ex.Message.ToString() + "\nChanges were not applied";
+                return ex.Message + "\nChanges were not applied";
             }
         }
 
