@@ -123,10 +123,10 @@ namespace SpanHWService
                 case "ORNT":
                     // Dispatcher.Invoke is synchronous, so the USB receive thread waits until
                     // calibration finishes on the UI thread.
-                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         CalibrateProjector(true);
-                    }));
+                    });
                     break;
             }
         }
@@ -161,13 +161,13 @@ namespace SpanHWService
         void ChangeMainWindowVisibility()
         {
             // Raised on the UI thread, and the caller blocks until the handlers return.
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 if (OnHideShowMainWindow != null)
                 {
                     OnHideShowMainWindow(this, EventArgs.Empty);
                 }
-            }));
+            });
         }
 
         /// <summary>
