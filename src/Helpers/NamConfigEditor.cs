@@ -123,8 +123,8 @@ namespace SpanHWService.Helpers
 
                 // Expects the "W x H" form. "1920 x 1080" becomes "19201080". Split before the
                 // file is opened too, so a resolution without " x " leaves the file as it was.
-                string[] re = ResolutionParser(config.Resolution);
-                string resolution = re[0] + re[1];
+                string[] resolutionParts = ResolutionParser(config.Resolution);
+                string resolution = resolutionParts[0] + resolutionParts[1];
 
                 if (!File.Exists(FilePath))
                 {
@@ -204,7 +204,7 @@ namespace SpanHWService.Helpers
         /// <returns><c>String[]</c> that holds width and height of the resolution</returns>
         private String[] ResolutionParser(String Resolution)
         {
-            // With no " x " in the input, the result has a single element and re[1] throws.
+            // With no " x " in the input, the result has a single element, so reading the height throws.
             return Resolution.Split(new[] { " x " }, StringSplitOptions.None);
         }
 
