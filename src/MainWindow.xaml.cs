@@ -156,12 +156,10 @@ namespace SpanHWService
             WindowStartupLocation = WindowStartupLocation.CenterOwner;
             var screenWidth = SystemParameters.PrimaryScreenWidth;
             var screenHeight = SystemParameters.PrimaryScreenHeight;
-            var width = Width;
-            var height = Height;
             // For example, a 1920x1080 primary screen and an 800x600 window give Left 560 and Top
             // 240.
-            Left = screenWidth / 2 - width / 2;
-            Top = screenHeight / 2 - height / 2;
+            Left = screenWidth / 2 - Width / 2;
+            Top = screenHeight / 2 - Height / 2;
         }
 
         // event handler for back button
