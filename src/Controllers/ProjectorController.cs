@@ -12,7 +12,7 @@ namespace SpanHWService.Controllers
         //declaring structures 
 
         /// <summary>
-        /// Struct <c>TRT25_DEVICE</c> that simulates library structure of available projector
+        /// Struct <c>TR25_DEVICE</c> that simulates library structure of available projector
         /// </summary>
         /// <remarks>
         /// Refer to library API for more Information
@@ -33,7 +33,7 @@ namespace SpanHWService.Controllers
         }
 
         /// <summary>
-        /// Struct <c>TRT25_DEVICE_INFO</c> that simulates library structure for found projector information
+        /// Struct <c>TR25_DEVICE_INFO</c> that simulates library structure for found projector information
         /// </summary>
         /// <remarks>
         /// Refer to library API for more Information
