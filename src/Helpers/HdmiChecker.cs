@@ -103,10 +103,10 @@ namespace SpanHWService.Helpers
                 }
 
                 //dual
-                int res = FindNAMinList(CurrentlyAvaliableScreens);
-                if (res != -1)
+                int firstNamScreenIndex = FindNAMinList(CurrentlyAvaliableScreens);
+                if (firstNamScreenIndex != -1)
                 {
-                    CurrentlyAvaliableScreens.RemoveAt(res);
+                    CurrentlyAvaliableScreens.RemoveAt(firstNamScreenIndex);
                     if (FindNAMinList(CurrentlyAvaliableScreens) != -1)
                     {
                         this.IsHDMIConnected = true;
